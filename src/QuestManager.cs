@@ -95,16 +95,16 @@ public class QuestManager : MonoBehaviour {
 			StartCoroutine (armyTutorial.SecondTutorial ());
 			return;
 		}
+		_inited = true;
 		CheckTime ();
 
 		if (newQuestsAvailable) {
 			numberOfQuestsAvailable = 3;
 			PlayerPrefs.SetInt (PP_QUESTSAVAILABLE, 0);
 		} else {
-			// The stored count holds quests already done in this window. Two or more done gives 3
-			// - 2 = 1, which is then cut to zero.
+			// The stored count holds quests already done in this window: two done leave one.
 			numberOfQuestsAvailable = 3 - PlayerPrefs.GetInt (PP_QUESTSAVAILABLE);
-			if (numberOfQuestsAvailable <= 1)
+			if (numberOfQuestsAvailable < 0)
 			{
 				numberOfQuestsAvailable = 0;
 			}
@@ -249,7 +249,7 @@ public class QuestManager : MonoBehaviour {
 			SetNewQuestsAvailable ();
 			return;
 		}
-		time = QuestItem.ParseTime (PP_TIMESINCELASTENTER);
+		time = ParseTime (PP_TIMESINCELASTENTER);
 		// More than 10800 seconds since the window start opens a fresh set and restarts the clock
 		// at zero.
 		if (time > 60 * 60 * timeInHoursQuestAvailable)

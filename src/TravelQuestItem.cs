@@ -125,7 +125,7 @@ public class TravelQuestItem : MonoBehaviour {
 
         // Elapsed seconds since the saved start moment, so time spent away from the app counts
         // toward the trip.
-        time = QuestItem.ParseTime(PP_TIMESINCELASTENTER);
+        time = QuestManager.ParseTime(PP_TIMESINCELASTENTER);
         StartQuest();
     }
 
@@ -179,7 +179,7 @@ public class TravelQuestItem : MonoBehaviour {
                 Delay = TimeSpan.FromSeconds(delay),
                 LargeIcon = string.Empty,
                 Title = "The citizens returned from the " + q.Title + "! 🌟",
-                Message = "Come into the Buttonland for the reward. \\uD83C\\uDF88",
+                Message = "Come into the Buttonland for the reward. 🎈",
                 SmallIcon = Assets.SimpleAndroidNotifications.NotificationIcon.Star,
                 SmallIconColor = new Color(1, 1, 1)
             });
@@ -223,7 +223,7 @@ public class TravelQuestItem : MonoBehaviour {
                     Delay = TimeSpan.FromSeconds(delay),
                     LargeIcon = string.Empty,
                     Title = "The citizens returned from the " + q.Title + "! 🌟",
-                    Message = "Come into the Buttonland for the reward. \\uD83C\\uDF88",
+                    Message = "Come into the Buttonland for the reward. 🎈",
                     SmallIcon = Assets.SimpleAndroidNotifications.NotificationIcon.Star,
                     SmallIconColor = new Color(1, 1, 1)
                 });
@@ -233,7 +233,7 @@ public class TravelQuestItem : MonoBehaviour {
         }
         else
         {
-            time = QuestItem.ParseTime(PP_TIMESINCELASTENTER);
+            time = QuestManager.ParseTime(PP_TIMESINCELASTENTER);
         }
     }
 

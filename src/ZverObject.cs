@@ -25,12 +25,9 @@ public class ZverObject : ObjectFindObject
 
         if (_used)
         {
-            SimulateLiving();
             int point = UnityEngine.Random.Range(0, spawnPoints.Length);
-
-            // Replaces container after SimulateLiving has already queued a jump on the previous
-            // one; later jumps use the new point.
             container = spawnPoints[point];
+            SimulateLiving();
         }
         else
         {

@@ -1,0 +1,9 @@
+/// <summary>
+/// The kinds of army object that ArmyStats counts.
+/// </summary>
+public enum EnumTypeOfObject
+{
+    Warrior,
+    Archer,
+    Knight
+}

@@ -1,0 +1,5 @@
+public class ZedoApp : thelab.mvc.BaseApplication
+{
+    public ModelZedo model;
+    public ControllerZedo controller;
+}
