@@ -31,7 +31,7 @@ public class QuestItem : MonoBehaviour {
     bool _done;
     int _found;
 
-    void Start()
+    void Awake()
     {
         foreach (var o in ObjectFindObjects)
         {
