@@ -109,13 +109,10 @@ namespace Host
             PlayerPrefs.Save();
         }
 
-        /// <summary>Ends the scene (OnDisable to what is still active) so that a new one can be built.</summary>
+        /// <summary>Ends the scene (as Quit, if it still runs) so that a new one can be built.</summary>
         public static void Reset()
         {
-            foreach (var go in objects.Where(o => o.transform.parent == null).ToList())
-            {
-                go.SetActive(false);
-            }
+            Quit();
             foreach (var go in objects)
             {
                 go.destroyed = true;
