@@ -388,8 +388,8 @@ public class TravelQuestItem : MonoBehaviour {
     {
         float rest = sliderTravel.maxValue - time;
         // Price is 3 per full 10 minutes left, rounded down by integer division: 47 minutes left
-        // gives 4 * 3 = 12. It is computed before clamping, so an overrun gives 0.
-        currentPrice = ((int)(rest / 60)) / 10*3;
+        // gives 4 * 3 = 12. An overrun gives 0.
+        currentPrice = ((int)(Math.Max(rest, 0) / 60)) / 10*3;
         if (priceForQuest.IsActive())
         {
             priceForQuest.text = currentPrice.ToString();
@@ -512,10 +512,14 @@ public class TravelQuestItem : MonoBehaviour {
 
     public void ShowShop()
     {
-        // Hides the ad button when IronSource has no rewarded video ready.
+        // Hides the ad button when IronSource has no rewarded video ready, and shows it again when one is.
         if(!IronSource.Agent.isRewardedVideoAvailable())
         {
             AdButton.SetActive(false);
+        }
+        else
+        {
+            AdButton.SetActive(true);
         }
         Shop.gameObject.SetActive(true);
         Shop.SetBool("Open", true);

@@ -658,8 +658,7 @@ public class TutorialNorm : thelab.mvc.Controller<ZedoApp>
 		ResetText();
 		// Cleared before the wait so that a boost use from before the prompt cannot end it early.
 		boostClicked = false;
-		// The last string is shown after the loop. Unlike the others it is not passed through
-		// localization. An empty array would fail at array.Length - 1.
+		// The last string is shown after the loop. An empty array would fail at array.Length - 1.
 		for (int i = 0; i < array.Length - 1; i++)
 		{
 			bubbleTextBoost.text = ScriptLocalization.Get(array[i]);
@@ -669,7 +668,7 @@ public class TutorialNorm : thelab.mvc.Controller<ZedoApp>
 				yield return null;
 			}
 		}
-		bubbleTextBoost.text = array[array.Length - 1];
+		bubbleTextBoost.text = ScriptLocalization.Get(array[array.Length - 1]);
 		if (type != 1)
 		{
 			if (type == 2)

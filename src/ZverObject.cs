@@ -26,7 +26,7 @@ public class ZverObject : ObjectFindObject
         if (_used)
         {
             int point = UnityEngine.Random.Range(0, spawnPoints.Length);
-            container = spawnPoints[point];
+            container.position = spawnPoints[point].position;
             SimulateLiving();
         }
         else

@@ -266,14 +266,14 @@ public class JobTests : GameTest
         var zver = Find<ZverObject>("cat1");
         var home = Go("cat1Home").transform;
         zver.Init(true);
-        var point = zver.container;
-        Assert.Contains(point, zver.spawnPoints);
-        float baseY = point.position.y, highest = baseY;
+        Assert.Same(home, zver.container);
+        float baseY = home.position.y, highest = baseY;
+        Assert.Contains(baseY, zver.spawnPoints.Select(p => p.position.y));
         for (int i = 0; i < 100; i++)
         {
             Engine.Frame(Engine.FrameTime);
-            highest = System.Math.Max(highest, point.position.y);
-            Assert.Equal(100, home.position.y);
+            highest = System.Math.Max(highest, home.position.y);
+            Assert.Equal(new[] { 140f, 60f }, zver.spawnPoints.Select(p => p.position.y));
         }
         Assert.True(highest > baseY);
         Play("click cat1", "wait 0.2");
