@@ -99,11 +99,11 @@ public class QuestManager : MonoBehaviour {
 		CheckTime ();
 
 		if (newQuestsAvailable) {
-			numberOfQuestsAvailable = 3;
+			numberOfQuestsAvailable = numberOfQuestsAvailableForTime;
 			PlayerPrefs.SetInt (PP_QUESTSAVAILABLE, 0);
 		} else {
 			// The stored count holds quests already done in this window: two done leave one.
-			numberOfQuestsAvailable = 3 - PlayerPrefs.GetInt (PP_QUESTSAVAILABLE);
+			numberOfQuestsAvailable = numberOfQuestsAvailableForTime - PlayerPrefs.GetInt (PP_QUESTSAVAILABLE);
 			if (numberOfQuestsAvailable < 0)
 			{
 				numberOfQuestsAvailable = 0;
@@ -292,12 +292,12 @@ public class QuestManager : MonoBehaviour {
 
 			// Seconds left until the three-hour window ends. A reminder is only scheduled with at
 			// least ten minutes left, and cancelling id 4 first keeps a single pending reminder.
-			float delay = 60 * 60 * 3 - this.time;
+			float delay = 60 * 60 * timeInHoursQuestAvailable - this.time;
 			if (delay >= 600) {
 				NotificationManager.Cancel (4);
 				NotificationManager.SendCustom (new NotificationParams {
 					Id = 4,
-					Delay = System.TimeSpan.FromSeconds ((double)delay),
+					Delay = System.TimeSpan.FromSeconds (delay),
 					LargeIcon = string.Empty,
 					Title = "New quests are available! 🎉",
 					Message = "Citizens need your help! 🌟",
@@ -311,12 +311,12 @@ public class QuestManager : MonoBehaviour {
 	void OnApplicationFocus(bool hasFocus) {
 		// Losing focus schedules the same reminder without saving the time stamp.
 		if (PlayerPrefs.HasKey ("pppushNotif") && !hasFocus) {
-			float time = 60 * 60 * 3 - this.time;
-			if (time >= 600) {
+			float delay = 60 * 60 * timeInHoursQuestAvailable - this.time;
+			if (delay >= 600) {
 				NotificationManager.Cancel (4);
 				NotificationManager.SendCustom (new NotificationParams {
 					Id = 4,
-					Delay = System.TimeSpan.FromSeconds ((double)time),
+					Delay = System.TimeSpan.FromSeconds (delay),
 					LargeIcon = string.Empty,
 					Title = "New quests are available! 🎉",
 					Message = "Citizens need your help! 🌟",
