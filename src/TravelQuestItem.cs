@@ -138,9 +138,9 @@ public class TravelQuestItem : MonoBehaviour {
         if (PlayerPrefs.HasKey(s))
         {
             DateTime timeNow = System.DateTime.Now;
-            Int64 newSinceLastTime = Convert.ToInt64(PlayerPrefs.GetString(s));
-            DateTime newTime = DateTime.FromBinary(newSinceLastTime);
-            return (float)timeNow.Subtract(newTime).TotalSeconds;
+            Int64 savedTime = Convert.ToInt64(PlayerPrefs.GetString(s));
+            DateTime startTime = DateTime.FromBinary(savedTime);
+            return (float)timeNow.Subtract(startTime).TotalSeconds;
         }
 
         return 0;
@@ -401,7 +401,7 @@ public class TravelQuestItem : MonoBehaviour {
             rest = 0;
         }
 
-        TimeSpan t = TimeSpan.FromSeconds(rest*1);
+        TimeSpan t = TimeSpan.FromSeconds(rest);
         int hours = t.Hours;
         int minutes = t.Minutes;
         int seconds = t.Seconds;
@@ -445,7 +445,7 @@ public class TravelQuestItem : MonoBehaviour {
         dialogueTitleDown.text = ScriptLocalization.Get("Nice job!");
         dialogueDescrDown.text = ScriptLocalization.Get("Thanks!");
         dialogueTitleUp.text = ScriptLocalization.Get("Nice job!");
-        dialogueDescrUp.text = ScriptLocalization.Get("Thanks!"); ;
+        dialogueDescrUp.text = ScriptLocalization.Get("Thanks!");
     }
 
     void SpeedByAd()
