@@ -221,27 +221,26 @@ public class TutorialNorm : thelab.mvc.Controller<ZedoApp>
 		}
 		if (_rewindReward && _slowReward && _eraserReward)
 		{
-			base.enabled = false;
+			enabled = false;
 		}
 	}
 
 	public override void OnNotification(string p_event, Object p_target, params object[] p_data)
 	{
-		string text = p_event;
-		if (text != null)
+		if (p_event != null)
 		{
-			if (!(text == "start_new_level"))
+			if (!(p_event == "start_new_level"))
 			{
-				if (!(text == "start"))
+				if (!(p_event == "start"))
 				{
-					if (!(text == "lost"))
+					if (!(p_event == "lost"))
 					{
-						if (text == "ground")
+						if (p_event == "ground")
 						{
 							// Counts ground hits only while rewind is still locked and the level
 							// is 14 or higher. The counter is cleared on every "start", so it
 							// holds the hits since the latest start.
-							if (!_rewindUnlocked && levelN >= 14)
+							if (!_rewindUnlocked && levelN >= REWIND_TUTOR_SHOW)
 							{
 								_groundCounter++;
 								// Level 30 unlocks rewind mid-attempt after 5 ground hits, with no
@@ -259,15 +258,14 @@ public class TutorialNorm : thelab.mvc.Controller<ZedoApp>
 									PlayerPrefs.SetInt("rewindUnlocked", 1);
 								}
 							}
-							if (levelN == 10)
+							if (levelN == SLOW_TUTOR_SHOW)
 							{
 								if (!_slowUnlocked)
 								{
 									// Expects p_data[0] to be the GameObject that hit the ground.
 									// On level 10, slow unlocks only when that object is named
 									// "Bubble".
-									string text2 = ((GameObject)p_data[0]).name;
-									if (text2 == "Bubble")
+									if (((GameObject)p_data[0]).name == "Bubble")
 									{
 										StartCoroutine(ShowBoostText(tutorBoostFrost, 2));
 										PlayerPrefs.SetInt("slowUnlocked", 1);
@@ -280,14 +278,14 @@ public class TutorialNorm : thelab.mvc.Controller<ZedoApp>
 									handS.SetActive(true);
 								}
 							}
-							else if (levelN == 20 && !_eraserUnlocked && app.controller._numberOfCirclesInLevel == 1)
+							else if (levelN == ERASER_TUTOR_SHOW && !_eraserUnlocked && app.controller._numberOfCirclesInLevel == 1)
 							{
 								app.model.currentCircle.name = "Bubble";
 								StartCoroutine(ShowBoostText(tutorBoostEraser, 3));
 								PlayerPrefs.SetInt("eraserUnlocked", 1);
 							}
 						}
-						else if (text == "win")
+						else if (p_event == "win")
 						{
 							bubble.gameObject.SetActive(false);
 							textTutorial.gameObject.SetActive(false);
@@ -351,11 +349,11 @@ public class TutorialNorm : thelab.mvc.Controller<ZedoApp>
 								StartCoroutine(ArmyTutorial());
 							}
 						}
-						else if (!(text == "rewindStart"))
+						else if (!(p_event == "rewindStart"))
 						{
-							if (!(text == "slowStart"))
+							if (!(p_event == "slowStart"))
 							{
-								if (text == "EraserBoostButtonClicked" && !_eraserUnlocked)
+								if (p_event == "EraserBoostButtonClicked" && !_eraserUnlocked)
 								{
 									boostClicked = true;
 								}
@@ -654,21 +652,20 @@ public class TutorialNorm : thelab.mvc.Controller<ZedoApp>
 		_textShow = true;
 		bubbleNextButton.SetActive(true);
 		SetBubbleBoost(type);
-		string[] array = str;
 		ResetText();
 		// Cleared before the wait so that a boost use from before the prompt cannot end it early.
 		boostClicked = false;
-		// The last string is shown after the loop. An empty array would fail at array.Length - 1.
-		for (int i = 0; i < array.Length - 1; i++)
+		// The last string is shown after the loop. An empty array would fail at str.Length - 1.
+		for (int i = 0; i < str.Length - 1; i++)
 		{
-			bubbleTextBoost.text = ScriptLocalization.Get(array[i]);
+			bubbleTextBoost.text = ScriptLocalization.Get(str[i]);
 			_wasClickedBoost = false;
 			while (!_wasClickedBoost)
 			{
 				yield return null;
 			}
 		}
-		bubbleTextBoost.text = ScriptLocalization.Get(array[array.Length - 1]);
+		bubbleTextBoost.text = ScriptLocalization.Get(str[str.Length - 1]);
 		if (type != 1)
 		{
 			if (type == 2)
@@ -874,7 +871,7 @@ public class TutorialNorm : thelab.mvc.Controller<ZedoApp>
 	private void SetBubbleBoost(int type)
 	{
 		bubbleBoost.gameObject.SetActive(true);
-		Transform parent = base.transform;
+		Transform parent = transform;
 		int i = 0;
 		int childCount = app.model.currentLevelItemsObject.transform.childCount;
 		for (; i < childCount; i++)
@@ -903,9 +900,9 @@ public class TutorialNorm : thelab.mvc.Controller<ZedoApp>
 		// back to that scale.
 		Vector3 localScale = bubble.GetChild(0).localScale;
 		bubble.GetChild(0).localScale = Vector3.zero;
-		Sequence s = DOTween.Sequence().AppendInterval(0.5f).Append(bubble.GetChild(0).DOScale(localScale * 1.2f, 0.8f))
+		DOTween.Sequence().AppendInterval(0.5f).Append(bubble.GetChild(0).DOScale(localScale * 1.2f, 0.8f))
 			.Append(bubble.GetChild(0).DOScale(localScale, 0.4f));
-		Transform parent = base.transform;
+		Transform parent = transform;
 		int i = 0;
 		int childCount = app.model.currentLevelItemsObject.transform.childCount;
 		for (; i < childCount; i++)
@@ -1059,16 +1056,16 @@ public class TutorialNorm : thelab.mvc.Controller<ZedoApp>
 	public void ShowComix()
 	{
 		GameObject original = (GameObject)Resources.Load("Comix");
-		GameObject gameObject = Object.Instantiate(original, textTutorial.transform.parent);
-		gameObject.transform.localScale = Vector3.one;
-		RectTransform component = gameObject.GetComponent<RectTransform>();
-		component.transform.localScale = Vector3.one;
+		GameObject comix = Object.Instantiate(original, textTutorial.transform.parent);
+		comix.transform.localScale = Vector3.one;
+		RectTransform rect = comix.GetComponent<RectTransform>();
+		rect.transform.localScale = Vector3.one;
 		// The last two assignments overwrite the x values with the y values; the end result is
 		// zero vertical offsets.
-		component.offsetMin = new Vector2(component.offsetMin.x, 0f);
-		component.offsetMax = new Vector2(component.offsetMax.x, 0f);
-		component.offsetMin = new Vector2(component.offsetMin.y, 0f);
-		component.offsetMax = new Vector2(component.offsetMax.y, 0f);
-		component.anchoredPosition3D = Vector3.zero;
+		rect.offsetMin = new Vector2(rect.offsetMin.x, 0f);
+		rect.offsetMax = new Vector2(rect.offsetMax.x, 0f);
+		rect.offsetMin = new Vector2(rect.offsetMin.y, 0f);
+		rect.offsetMax = new Vector2(rect.offsetMax.y, 0f);
+		rect.anchoredPosition3D = Vector3.zero;
 	}
 }
