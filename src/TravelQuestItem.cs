@@ -387,19 +387,19 @@ public class TravelQuestItem : MonoBehaviour {
     void ShowTime()
     {
         float rest = sliderTravel.maxValue - time;
+        if (rest < 0)
+        {
+            rest = 0;
+        }
+
         // Price is 3 per full 10 minutes left, rounded down by integer division: 47 minutes left
         // gives 4 * 3 = 12. An overrun gives 0.
-        currentPrice = ((int)(Math.Max(rest, 0) / 60)) / 10*3;
+        currentPrice = ((int)(rest / 60)) / 10*3;
         if (priceForQuest.IsActive())
         {
             priceForQuest.text = currentPrice.ToString();
         }
 
-
-        if (rest < 0)
-        {
-            rest = 0;
-        }
 
         TimeSpan t = TimeSpan.FromSeconds(rest);
         int hours = t.Hours;
